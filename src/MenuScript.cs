@@ -15,6 +15,7 @@ public class MenuScript : MonoBehaviour
 	public static int[] RecordCount=new int[3];
 	
 	public GUISkin customSkin;
+	public string PromoServer = "http://203.0.113.10";
 	private string Langauge;
 	private GUIStyle gs99 = new GUIStyle();
 	
@@ -435,7 +436,7 @@ public class MenuScript : MonoBehaviour
 
 	IEnumerator GetPhotos()
 	{
-		string url1 = "http://203.0.113.10/apps/games_evrera/promotion/pdoris.php?type=diamondparty";
+		string url1 = PromoServer + "/apps/games_evrera/promotion/pdoris.php?type=diamondparty";
 		string url2 ="&height="+Screen.height
 			+"&width="+Screen.width
 				+"&lang="+Langauge
@@ -463,7 +464,7 @@ public class MenuScript : MonoBehaviour
 		
 		if(enable==1)
 		{
-			WWW www = new WWW("http://203.0.113.10/apps/games_evrera/promotion/"+message);
+			WWW www = new WWW(PromoServer + "/apps/games_evrera/promotion/"+message);
 			yield return www;
 			
 			// assign texture
