@@ -444,6 +444,7 @@ public class PlayScript : MonoBehaviour {
 		    	MenuScript.HintCount = 2;
 				break;
 		}
+		MenuScript.ReshuffleCount = MenuScript.HintCount;
 		ShowStarCount  = 0;
 		
 		GameOverType = 0;
