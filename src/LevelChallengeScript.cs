@@ -340,6 +340,7 @@ public class LevelChallengeScript : MonoBehaviour {
 				MenuScript.HintCount = 3;
 			}
 			MenuScript.SelLevel = SelLevel;
+			PlayerPrefs.SetInt("CurrentLevel", SelLevel);
 			Application.LoadLevel("MainGame");
 			return;
 		}
