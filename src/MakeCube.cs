@@ -1471,8 +1471,8 @@ public class MakeCube : MonoBehaviour {
 		if(HintExpObj!=((GameObject)null))	Object.Destroy(HintExpObj);
 		if(HintExpObj1!=((GameObject)null))	Object.Destroy(HintExpObj1);
 
-		HintExpObj = Instantiate(loadedAsset0, pos0, quatAng) as GameObject;
-		HintExpObj1 = Instantiate(loadedAsset0, pos1, quatAng) as GameObject;
+		childCubeHint0 = HintExpObj = Instantiate(loadedAsset0, pos0, quatAng) as GameObject;
+		childCubeHint1 = HintExpObj1 = Instantiate(loadedAsset0, pos1, quatAng) as GameObject;
 	}
 
 	private void CreateExpWall(int res) {
