@@ -105,6 +105,7 @@ namespace UnityEngine
 			foreach (Routine r in routines.ToList())
 			{
 				WWW www = r.body.Current as WWW;
+				if (www != null) www.Wait(dt);
 				if (www != null && !www.isDone) continue;
 				if (!Alive(r.owner) || !Advance(r)) routines.Remove(r);
 			}
@@ -147,15 +148,17 @@ namespace UnityEngine
 			catch (Exception e) { Debug.LogError(e); return false; }
 		}
 
+		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+
 		internal static MethodInfo FindMethod(Type type, string name)
 		{
-			for (; type != null; type = type.BaseType)
-			{
-				MethodInfo m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+			string key = type.FullName + "." + name;
+			MethodInfo m;
+			if (methods.TryGetValue(key, out m)) return m;
+			for (Type t = type; t != null && m == null; t = t.BaseType)
+				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 					.FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
-				if (m != null) return m;
-			}
-			return null;
+			return methods[key] = m;
 		}
 
 		internal static void Call(Component c, string name)

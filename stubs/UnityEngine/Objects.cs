@@ -14,6 +14,14 @@ namespace UnityEngine
 	{
 		public string name { get; set; }
 
+		/// <summary>As in Unity, a destroyed object compares equal to null.</summary>
+		internal virtual bool Alive { get { return true; } }
+		static bool IsNull(Object o) { return (object)o == null || !o.Alive; }
+		public static bool operator ==(Object x, Object y) { return ReferenceEquals(x, y) || (IsNull(x) && IsNull(y)); }
+		public static bool operator !=(Object x, Object y) { return !(x == y); }
+		public override bool Equals(object other) { return this == other as Object; }
+		public override int GetHashCode() { return base.GetHashCode(); }
+
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -46,6 +54,7 @@ namespace UnityEngine
 		internal bool keepOnLoad, destroyed;
 		bool active = true;
 		public Transform transform { get; private set; }
+		internal override bool Alive { get { return !destroyed; } }
 
 		public GameObject(string name) : this(name, true) { }
 		internal GameObject(string name, bool inScene)
@@ -138,6 +147,7 @@ namespace UnityEngine
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
 		public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
+		internal override bool Alive { get { return gameObject.Alive && (this is Transform || gameObject.components.Contains(this)); } }
 
 		/// <summary>A copy of this component for an instantiated object: every field copied.</summary>
 		internal virtual Component CopyFor(GameObject go)

@@ -168,6 +168,9 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return request.IsCompleted; } }
+
+		/// <summary>Frames run faster than real time; while a request is pending a frame lasts its real time.</summary>
+		internal void Wait(float seconds) { ((IAsyncResult)request).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(seconds)); }
 		public byte[] bytes { get { return request.Status == TaskStatus.RanToCompletion ? request.Result : new byte[0]; } }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
 
