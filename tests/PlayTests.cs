@@ -24,6 +24,21 @@ public class PlayTests : Game
 	}
 
 	[Fact]
+	public void EveryLevelOfEveryThemeIsDealtAndCleared()
+	{
+		for (int theme = 0; theme < 4; theme++)
+			for (int level = 0; level < (theme < 3 ? 8 : 10); level++)
+			{
+				MenuScript.SelThemes = theme;
+				Start("MainGame", "CurrentLevel=" + level, "--offline");
+				host.Wait(6);
+				Assert.Equal((theme + 1) + "-" + (level + 1), Label(0));
+				Assert.All(Active("MJ:").GroupBy(t => t.GetComponent<Renderer>().material.name), g => Assert.Equal(0, g.Count() % 2));
+				ClearLevel();
+			}
+	}
+
+	[Fact]
 	public void MatchScoresAndRemovesThePairAndAWrongPairCostsFiveSeconds()
 	{
 		StartTheme("a");
@@ -41,6 +56,37 @@ public class PlayTests : Game
 		Assert.Equal("10", Label(1));
 		Assert.Equal(14, Active("MJ:").Length);
 		Assert.Equal(14, PlayScript.CardAmount);
+	}
+
+	/// <summary>CaleMatch on a 7x6 board: a free path with at most two turns joins a pair.</summary>
+	[Fact]
+	public void PairsJoinThroughEmptyCellsWithAtMostTwoTurns()
+	{
+		StartTheme("a");
+		MakeCube cubes = Cubes;
+		int[,] idx = (int[,])Field(cubes, "childCubeObjIdx");
+		MakeCube.DefMaxX = 7;
+		MakeCube.DefMaxY = 6;
+		System.Func<int, int, int, int, int> match = (x1, y1, x2, y2) =>
+			(int)typeof(MakeCube).GetMethod("CaleMatch", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.Invoke(cubes, new object[] { y2, x2, y1, x1 });
+		System.Array.Clear(idx);
+		// Tiles fill rows 1-4 of columns 1-5; the outer ring stays empty. Opposite corners need
+		// three turns.
+		for (int x = 1; x <= 5; x++)
+			for (int y = 1; y <= 4; y++) idx[x, y] = 1;
+		Assert.Equal(2, match(2, 2, 3, 2));
+		Assert.Equal(1, match(1, 1, 5, 1));
+		Assert.Equal(1, match(1, 2, 1, 4));
+		Assert.Equal(1, match(1, 1, 1, 4));
+		Assert.Equal(0, match(1, 1, 5, 4));
+		Assert.Equal(0, match(2, 2, 4, 3));
+		idx[3, 2] = -1;
+		idx[3, 3] = -1;
+		Assert.Equal(1, match(3, 1, 3, 4));
+		Assert.Equal(1, match(2, 2, 4, 3));
+		idx[0, 1] = idx[0, 4] = 5000;
+		Assert.Equal(0, match(1, 1, 1, 4));
 	}
 
 	[Fact]
@@ -152,6 +198,12 @@ public class PlayTests : Game
 		host.Wait(0.5f);
 		Assert.Equal("Menu", Engine.SceneName);
 		Assert.Equal(10, Pref("RecordMaxScore0"));
+
+		StartTheme("a", "RecordMaxScore0=120");
+		MatchPair();
+		host.Click(home.x + 5, home.y + 5);
+		host.Wait(0.5f);
+		Assert.Equal(120, Pref("RecordMaxScore0"));
 	}
 
 	[Fact]

@@ -11,9 +11,9 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
 	public enum KeyCode { Escape }
-	public enum TouchPhase { Began, Ended }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English, Unknown }
+	public enum TouchPhase { Began }
+	public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
+	public enum SystemLanguage { ChineseSimplified, ChineseTraditional, English, Unknown }
 
 	public struct Touch
 	{
