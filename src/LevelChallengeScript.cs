@@ -304,7 +304,7 @@ public class LevelChallengeScript : MonoBehaviour {
             foreach (Touch myTouch in Input.touches)
             {
 				if(myTouch.phase!=TouchPhase.Began) continue;
-				Vector2 fingerPos2 = Input.GetTouch(0).position;
+				Vector2 fingerPos2 = myTouch.position;
 				TouchOneProc(fingerPos2);
 		    }
 		}
@@ -467,6 +467,7 @@ public class LevelChallengeScript : MonoBehaviour {
         Vector4 colorV = new Vector4(0.0f, 0.0f, 0.0f, 0f);
         colorV = MenuLeftObj.GetComponent<Renderer>().material.color;
         colorV.w = 0.7f;
+        MenuLeftObj.GetComponent<Renderer>().material.color = colorV;
 
 		y = CalePosY(2.75f);
 		y-=FrameHeight*0.75f;
@@ -478,6 +479,7 @@ public class LevelChallengeScript : MonoBehaviour {
         colorV = new Vector4(0.0f, 0.0f, 0.0f, 0f);
         colorV = MenuRightObj.GetComponent<Renderer>().material.color;
         colorV.w = 0.7f;
+        MenuRightObj.GetComponent<Renderer>().material.color = colorV;
 		
 		quatAng.eulerAngles = new Vector3(0,0,0);
 		y = CalePosY(-0.95f);

@@ -316,6 +316,7 @@ public class MakeCube : MonoBehaviour {
 			CurrClickTime -= Time.deltaTime;
 			if(CurrClickTime <= 0f) {
 				ClearCurrClickCount();
+				CurrClickTime = 0f;
 				Debug.Log("Zero ....");
 			}
 		}
@@ -1287,6 +1288,7 @@ public class MakeCube : MonoBehaviour {
 		if(BusyTime>0) return;
 		HideMaskCube0(0);
 		HideMaskCube1(0);
+		SeledCount = 0;
 		RepTime = 0.5f;
 		BusyTime = 1.9f;
 		if(childCubeHint0 != (GameObject)null) {

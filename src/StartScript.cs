@@ -102,7 +102,11 @@ public class StartScript : MonoBehaviour
             }
         }
 
-        if (InterstitialShowFlag == true)
+        if (StepTime > 0)
+        {
+            // A step waiting out its 0.1 s keeps the flags for later frames.
+        }
+        else if (InterstitialShowFlag == true)
         {
             StepCount = 2000;
             InterstitialShowFlag = false;

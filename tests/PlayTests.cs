@@ -128,12 +128,18 @@ public class PlayTests : Game
 	{
 		StartTheme("a");
 		string before = string.Join(" ", Active("MJ:").Select(t => t.name + t.GetComponent<Renderer>().material.name).OrderBy(n => n));
+		string[] selected = Active("MJ:")[0].name.Split(':');
+		host.Tap(Active("MJ:")[0].name);
 		Rect reshuffle = Rect("myGUI_Reshuffle");
 		host.Click(reshuffle.x + 5, reshuffle.y + 5);
 		host.Wait(2.5f);
 		Assert.Equal(4, MenuScript.ReshuffleCount);
 		Assert.Equal(10f, PlayScript.DecProgressTime);
 		GameObject[] tiles = Active("MJ:");
+		// The selection is dropped: a tap on another type than the tile now under it is a new first pick.
+		string under = Tile(int.Parse(selected[2]), int.Parse(selected[3])).GetComponent<Renderer>().material.name;
+		host.Tap(tiles.First(t => t.GetComponent<Renderer>().material.name != under).name);
+		Assert.Equal(10f, PlayScript.DecProgressTime);
 		Assert.NotEqual(before, string.Join(" ", tiles.Select(t => t.name + t.GetComponent<Renderer>().material.name).OrderBy(n => n)));
 		Assert.All(tiles, t => Assert.Equal(t.transform.position, Tile(int.Parse(t.name.Split(':')[2]), int.Parse(t.name.Split(':')[3])).transform.position));
 		Assert.True(PlayScript.enPairAmounmt > 0);
