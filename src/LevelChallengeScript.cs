@@ -341,6 +341,7 @@ public class LevelChallengeScript : MonoBehaviour {
 			}
 			MenuScript.SelLevel = SelLevel;
 			PlayerPrefs.SetInt("CurrentLevel", SelLevel);
+			PlayerPrefs.SetInt("CurrentScore", 0);
 			Application.LoadLevel("MainGame");
 			return;
 		}

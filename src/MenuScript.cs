@@ -316,6 +316,7 @@ public class MenuScript : MonoBehaviour
         DialogMenuObjectA.SetActive(true);
         DialogMenuObjectB.SetActive(true);
         DialogMenuObjectC.SetActive(true);
+        DialogMenuObjectD.SetActive(true);
         DialogMenuObjectX.SetActive(true);
     }
     private void Checkray()

@@ -13,7 +13,7 @@ public class ChallengeTests : Game
 	[Fact]
 	public void FramesShowRecordsAndLocksAndAnOpenLevelPlaysThatLevel()
 	{
-		Start("LevelChallenge", "RunMaxLevelC=2 RecordScoreC0=120 RecordCountC0=3 RecordScoreC1=4", "--offline");
+		Start("LevelChallenge", "RunMaxLevelC=2 RecordScoreC0=120 RecordCountC0=3 RecordScoreC1=4 CurrentScore=500", "--offline");
 		host.Wait(1);
 		Assert.Equal(new[] { "1", "120", "(3)" }, new[] { Text("LevelOne:1", "TextNo"), Text("LevelOne:1", "TextScore"), Text("LevelOne:1", "TextWins") });
 		Assert.Equal(new[] { "2", "" }, new[] { Text("LevelOne:2", "TextNo"), Text("LevelOne:2", "TextScore") });
@@ -29,6 +29,7 @@ public class ChallengeTests : Game
 		host.Tap("LevelOne:3");
 		host.Wait(6);
 		Assert.Equal("1-3", Label(0));
+		Assert.Equal(0, PlayScript.CurrentScore);
 	}
 
 	[Fact]

@@ -78,12 +78,16 @@ public class MenuTests : Game
 	{
 		Start("Menu", "", "--offline");
 		host.Wait(0.5f);
+		// X tapped right after D takes D's place, and D is shown again.
+		host.Tap("Menu_Dialog_en/pb_fun_d0");
+		host.Wait(0.13f);
 		host.Tap("Menu_Dialog_en/pb_fun_x0");
 		host.Wait(0.5f);
 		Assert.NotNull(GameObject.Find("help"));
 		host.Tap("Menu_Dialog_en/pb_fun_c0");
 		host.Wait(1);
 		Assert.Null(GameObject.Find("help"));
+		Assert.NotNull(GameObject.Find("Menu_Dialog_en/pb_fun_d0"));
 		Assert.Equal("Menu", Engine.SceneName);
 	}
 
