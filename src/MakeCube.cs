@@ -196,6 +196,7 @@ public class MakeCube : MonoBehaviour {
 			childCubeObjRemoveType[i]= -1;
 		}
 		AllObjRotateCount=0;
+		SeledCount = 0;
 	}
 
 	private void Start0() {

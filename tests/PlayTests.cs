@@ -150,6 +150,7 @@ public class PlayTests : Game
 	{
 		StartTheme("a");
 		MatchPair();
+		host.Tap(Active("MJ:")[0].name);
 		host.Wait(360);
 		Assert.NotNull(GameObject.Find("DialogGameOver/pb_again"));
 		Assert.Equal(10, Pref("RecordMaxScore0"));
@@ -159,6 +160,10 @@ public class PlayTests : Game
 		host.Wait(1);
 		Assert.Equal("1-1", Label(0));
 		Assert.Equal(0, PlayScript.CurrentScore);
+		// The tile selected when time ran out is no selection in the new run.
+		host.Wait(5);
+		host.Tap(Active("MJ:")[0].name);
+		Assert.Equal(0f, PlayScript.DecProgressTime);
 	}
 
 	[Fact]
