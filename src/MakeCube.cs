@@ -446,9 +446,9 @@ public class MakeCube : MonoBehaviour {
 		if(StartCheckEnPairAmountTime > 0f) {
 			StartCheckEnPairAmountTime -= Time.deltaTime;
 			if(StartCheckEnPairAmountTime <= 0f) {
-				int cChar = CheckEnPairAmount();
-				PlayScript.enPairAmounmt = cChar;
-				if(cChar == 0) {
+				int pairAmount = CheckEnPairAmount();
+				PlayScript.enPairAmounmt = pairAmount;
+				if(pairAmount == 0) {
 					HideMaskCube0(0);
 					HideMaskCube1(0);
 					SeledCount = 0;
@@ -499,8 +499,7 @@ public class MakeCube : MonoBehaviour {
 			if(childCubeObjRotateTime[i] > 0) {
 				childCubeObjRotateTime[i] -= Time.deltaTime;
 				if(childCubeObjRotateTime[i]<=0) {
-					Vector3 localPos = new Vector3(270f,180f,0f);
-					childCubeObject[i].transform.eulerAngles = localPos;
+					childCubeObject[i].transform.eulerAngles = new Vector3(270f,180f,0f);
 					// ReadyRunFlag is raised when the first flip finishes, which lets PlayScript
 					// start running.
 					PlayScript.ReadyRunFlag = true;
@@ -512,8 +511,7 @@ public class MakeCube : MonoBehaviour {
 					AllObjRotateTime = 0.45f;
 				} else {
 					childCubeObjRotateTime[i] = -1;
-					Vector3 localPos = new Vector3(270f,180f,0f);
-					childCubeObject[i].transform.eulerAngles = localPos;
+					childCubeObject[i].transform.eulerAngles = new Vector3(270f,180f,0f);
 				}
 			}
 		}
@@ -539,10 +537,10 @@ public class MakeCube : MonoBehaviour {
 			if(RepTime<=0f) {
 				for(int i=0; i<100; i++) {
 					RandomStartup(false);
-					int cChar = CheckEnPairAmount();
-					Debug.Log("count : "+i+" "+cChar);
-					if(cChar>0) {
-						PlayScript.enPairAmounmt = cChar;
+					int pairAmount = CheckEnPairAmount();
+					Debug.Log("count : "+i+" "+pairAmount);
+					if(pairAmount>0) {
+						PlayScript.enPairAmounmt = pairAmount;
 						break;
 					}
 				}
@@ -572,8 +570,7 @@ public class MakeCube : MonoBehaviour {
 					float step = 0.5f*Time.deltaTime;
 					ExtObject[i].transform.position = Vector3.MoveTowards(ExtObject[i].transform.position,ExtObjectNewPos[i],step);
 					if(ExtObjectTime[i] < 0.4f) {
-						Vector4 v = new Vector4(0f,0f,0f,0f);
-						v = ExtObject[i].GetComponent<Renderer>().material.color;
+						Vector4 v = ExtObject[i].GetComponent<Renderer>().material.color;
 						v.w -= 0.03f;
 						ExtObject[i].GetComponent<Renderer>().material.color = v;
 					}
@@ -605,11 +602,11 @@ public class MakeCube : MonoBehaviour {
 					Vector3 vec3 = Ext1Object[i].transform.localScale;
 					vec3 += new Vector3(0.0002f,0.0002f,0.0002f);
 					Ext1Object[i].transform.localScale = vec3;
-					Vector3 localPos = Ext1Object[i].transform.position;
+					Vector3 pos = Ext1Object[i].transform.position;
 					if((Ext1ObjectTime[i] <= 0f)
-					||(localPos.x == Ext1ObjectNewPos[i].x)) {
-						localPos.z += 1;
-						Ext1ObjectNewPos[i] = localPos;
+					||(pos.x == Ext1ObjectNewPos[i].x)) {
+						pos.z += 1;
+						Ext1ObjectNewPos[i] = pos;
 						Ext1ObjectStep[i]++;
 						Ext1ObjectTime[i] = 0.5f;
 					}
@@ -618,8 +615,7 @@ public class MakeCube : MonoBehaviour {
 					step = 0.5f*Time.deltaTime;
 					Ext1Object[i].transform.position = Vector3.MoveTowards(Ext1Object[i].transform.position,Ext1ObjectNewPos[i],step);
 					Ext1Object[i].transform.Rotate(-Vector3.forward, Time.deltaTime * 450f, Space.World);
-					Vector4 v = new Vector4(0f,0f,0f,0f);
-					v = Ext1Object[i].GetComponent<Renderer>().material.color;
+					Vector4 v = Ext1Object[i].GetComponent<Renderer>().material.color;
 					v.w -= 0.03f;
 					Ext1Object[i].GetComponent<Renderer>().material.color = v;
 					if(Ext1ObjectTime[i] <= 0f) {
@@ -668,7 +664,7 @@ public class MakeCube : MonoBehaviour {
 			DefMaxX = defX;
 			DefMaxY = defY;
 			CardDefAmount = 204;
-			for(i=0; i<34; i++) {
+			for(i=0; i<MaxCardStyle; i++) {
 				TabDefBuf[c++] = tempPage[i];
 				TabDefBuf[c++] = tempPage[i];
 				TabDefBuf[c++] = tempPage[i];
@@ -687,7 +683,7 @@ public class MakeCube : MonoBehaviour {
 			DefMaxX = defX;
 			DefMaxY = defY;
 			CardDefAmount = 272;
-			for(i=0; i<34; i++) {
+			for(i=0; i<MaxCardStyle; i++) {
 				TabDefBuf[c++] = tempPage[i];
 				TabDefBuf[c++] = tempPage[i];
 				TabDefBuf[c++] = tempPage[i];
@@ -733,8 +729,8 @@ public class MakeCube : MonoBehaviour {
 		}
 
 		int c = 0;
-		if(CardDefAmount<=34*4){
-			for(i=0; i<34; i++) {
+		if(CardDefAmount<=MaxCardStyle*4){
+			for(i=0; i<MaxCardStyle; i++) {
 				TabDefBuf[c++] = tempPage2[i];
 				TabDefBuf[c++] = tempPage2[i];
 				TabDefBuf[c++] = tempPage2[i];
@@ -742,26 +738,26 @@ public class MakeCube : MonoBehaviour {
 			}
 		}
 		else
-		if(CardDefAmount<=34*6){
-			for(i=0; i<34; i++) {
+		if(CardDefAmount<=MaxCardStyle*6){
+			for(i=0; i<MaxCardStyle; i++) {
 				TabDefBuf[c++] = tempPage2[i];
 				TabDefBuf[c++] = tempPage2[i];
 				TabDefBuf[c++] = tempPage2[i];
 				TabDefBuf[c++] = tempPage2[i];
 			}
-			for(i=0; i<34; i++) {
+			for(i=0; i<MaxCardStyle; i++) {
 				TabDefBuf[c++] = tempPage2[i];
 				TabDefBuf[c++] = tempPage2[i];
 			}
 		}
 		else{
-			for(i=0; i<34; i++) {
+			for(i=0; i<MaxCardStyle; i++) {
 				TabDefBuf[c++] = tempPage2[i];
 				TabDefBuf[c++] = tempPage2[i];
 				TabDefBuf[c++] = tempPage2[i];
 				TabDefBuf[c++] = tempPage2[i];
 			}
-			for(i=0; i<34; i++) {
+			for(i=0; i<MaxCardStyle; i++) {
 				TabDefBuf[c++] = tempPage2[i];
 				TabDefBuf[c++] = tempPage2[i];
 				TabDefBuf[c++] = tempPage2[i];
@@ -860,22 +856,21 @@ public class MakeCube : MonoBehaviour {
 		b = 0;
 		c = CaleLocPointX(6);
 
-		int localTabDefBuf = TabDefBuf[count];
-		int localIndex2=0;
-		string localIndex3 = "";
-		int localIndex4;
+		int cardType = TabDefBuf[count];
+		string cardName = "";
+		int styleIdx;
 		// Finds the prefab name by locating the card's type in TabDefInit. Both TabDefInit and
 		// TabDefName are indexed together, so any reorder of TabDefInit has to keep that pairing.
 		// If the type is not found, the name stays empty and the load path ends in "DimBox/".
-		for(localIndex4=0; localIndex4<MaxCardStyle; localIndex4++){
-			if(TabDefInit[localIndex4] == localTabDefBuf) {
-				localIndex3 = TabDefName[localIndex4];
+		for(styleIdx=0; styleIdx<MaxCardStyle; styleIdx++){
+			if(TabDefInit[styleIdx] == cardType) {
+				cardName = TabDefName[styleIdx];
 				break;
 			}
 		}
 
 		pos = new Vector3(c,b,a);
-		loadedAsset = Resources.Load("DimBox/"+localIndex3);
+		loadedAsset = Resources.Load("DimBox/"+cardName);
 		quatAng.eulerAngles = new Vector3 (90, 180, 0);
 		childCubeObject[count+1] = Instantiate(loadedAsset, pos, quatAng) as GameObject;
 		childCubeObject[count+1].transform.parent = MjMastObject.transform;
@@ -884,7 +879,7 @@ public class MakeCube : MonoBehaviour {
 			+":"+rex+":"+rey;
 		childCubeObjOrgPos[rex,rey] = pos;
 		childCubeObjIdx[rex,rey] =  count+1;
-		childCubeObjType[rex,rey] = localTabDefBuf;
+		childCubeObjType[rex,rey] = cardType;
 	}
 
 	/// <summary>
@@ -898,10 +893,9 @@ public class MakeCube : MonoBehaviour {
 		a = CaleLocPointX(rex);
 		b = CaleLocPointY(rey);
 		c = 0f;
-		string str2 = "MjboxSpace";
 
 		pos = new Vector3(a,c,b);
-		loadedAsset = Resources.Load("MjBox/"+str2);
+		loadedAsset = Resources.Load("MjBox/MjboxSpace");
 		quatAng.eulerAngles = new Vector3 (90, 180, 0);
 		childWallObj[childWallObjMax] = Instantiate(loadedAsset, pos, quatAng) as GameObject;
 		childWallObj[childWallObjMax].transform.parent = MjMastObject.transform;
@@ -921,10 +915,9 @@ public class MakeCube : MonoBehaviour {
 		a = CaleLocPointY(rey);
 		c = -0.05f;
 		b = CaleLocPointX(rex);
-		string str2 = "MjboxSpace";
 
 		pos = new Vector3(b,c,a);
-		loadedAsset = Resources.Load("MjBox/"+str2);
+		loadedAsset = Resources.Load("MjBox/MjboxSpace");
 		quatAng.eulerAngles = new Vector3 (90, 180, 0);
 		childWallObj[childWallObjMax] = Instantiate(loadedAsset, pos, quatAng) as GameObject;
 		childWallObj[childWallObjMax].transform.parent = MjMastObject.transform;
@@ -1042,14 +1035,13 @@ public class MakeCube : MonoBehaviour {
 
 			cc = 0;
 			for(int y=0; y<DefMaxY; y++) {
-				float localPosY = CaleLocPointY(y);
-				float localPosX = 0;
+				float posZ = CaleLocPointY(y);
+				float posY = 0;
 				for(int x=0; x<DefMaxX; x++) {
-					float localPosZ = CaleLocPointX(x);
+					float posX = CaleLocPointX(x);
 					if(childCubeObjIdx[x,y] <= 0) continue;
 					if(childCubeObjType[x,y] <= 0) continue;
-					Vector3 localPos = new Vector3(localPosZ, localPosX, localPosY);
-					childCubeObjNewPos[x,y] = localPos;
+					childCubeObjNewPos[x,y] = new Vector3(posX, posY, posZ);
 					cc = childCubeObjIdx[x,y];
 					childCubeObjOrgPos[x,y] = childCubeObject[cc].transform.position;
 					childCubeObjDistance[x,y] = Vector3.Distance(childCubeObjOrgPos[x,y],childCubeObjNewPos[x,y]);
@@ -1059,13 +1051,11 @@ public class MakeCube : MonoBehaviour {
 					// flag false (reshuffle) turns it to -90 and leaves the position for
 					// MoveRandom to animate.
 					if(flag) {
-						Vector3 localRotation = new Vector3(90,180,0);
-						childCubeObject[cc].transform.eulerAngles = localRotation;
+						childCubeObject[cc].transform.eulerAngles = new Vector3(90,180,0);
 						childCubeObject[cc].transform.position = childCubeObjNewPos[x,y];
 					}
 					else {
-						Vector3 localRotation = new Vector3(-90,180,0);
-						childCubeObject[cc].transform.eulerAngles = localRotation;
+						childCubeObject[cc].transform.eulerAngles = new Vector3(-90,180,0);
 					}
 				}
 			}
@@ -1091,8 +1081,7 @@ public class MakeCube : MonoBehaviour {
 				cc = childCubeObjIdx[x,y];
 				if(cc<=0) continue;
 				if(childCubeObjType[x,y]<0) continue;
-				float dd = childCubeObjDistance[x,y];
-				float step = MoveSpeed * dd * Time.deltaTime;
+				float step = MoveSpeed * childCubeObjDistance[x,y] * Time.deltaTime;
 
 				childCubeObject[cc].transform.position = Vector3.MoveTowards(childCubeObject[cc].transform.position,
 					childCubeObjNewPos[x,y], step);
@@ -1292,10 +1281,10 @@ public class MakeCube : MonoBehaviour {
 		SeledCount = 0;
 		RepTime = 0.5f;
 		BusyTime = 1.9f;
-		if(childCubeHint0 != (GameObject)null) {
+		if(childCubeHint0 != null) {
 			Destroy(childCubeHint0);
 		}
-		if(childCubeHint1 != (GameObject)null) {
+		if(childCubeHint1 != null) {
 			Destroy(childCubeHint1);
 		}
 		{
@@ -1315,12 +1304,12 @@ public class MakeCube : MonoBehaviour {
 
 		GameObject go = GameObject.Find(str);
 		Vector3 vec = go.transform.position;
-		Vector3 localEulerAngles = go.transform.eulerAngles;
+		Vector3 eulerAngles = go.transform.eulerAngles;
 		// Taps are ignored on tiles whose x rotation is between 80 and 100. Tiles are set to 90
 		// during a shuffle with flag true, and they stay there until the flip in Update brings
 		// them to 270.
-		if((localEulerAngles.x >= 80)&&(localEulerAngles.x <= 100)) {
-			Debug.Log("Seled Obj is back "+str+" "+localEulerAngles);
+		if((eulerAngles.x >= 80)&&(eulerAngles.x <= 100)) {
+			Debug.Log("Seled Obj is back "+str+" "+eulerAngles);
 			return;
 		}
 
@@ -1454,25 +1443,24 @@ public class MakeCube : MonoBehaviour {
 
 	private void CreateExp(Vector3 pos) {
 		pos.y += MasterStepZ*0.5f;
-		if(SeledExp!=((GameObject)null))	Object.Destroy(SeledExp);
+		if(SeledExp!=null)	Object.Destroy(SeledExp);
 		Object loadedAsset = Resources.Load("Playing/Particle/glitter_small21");
 		SeledExp = Instantiate(loadedAsset, pos, quatAng) as GameObject;
 	}
 	private void CreateExp1(Vector3 pos) {
 		pos.y += MasterStepZ*0.5f;
-		if(SeledExp1!=((GameObject)null))	Object.Destroy(SeledExp1);
+		if(SeledExp1!=null)	Object.Destroy(SeledExp1);
 		Object loadedAsset = Resources.Load("Playing/Particle/glitter_small21");
 		SeledExp1 = Instantiate(loadedAsset, pos, quatAng) as GameObject;
 	}
 
 	private void CreateHint(Vector3 pos0, Vector3 pos1) {
-		string str0 = "Playing/Particle/glitter_small21_hint";
-		Object loadedAsset0 = Resources.Load(str0);
+		Object loadedAsset0 = Resources.Load("Playing/Particle/glitter_small21_hint");
 		pos0.y += MasterStepZ*0.5f;
 		pos1.y += MasterStepZ*0.5f;
 
-		if(HintExpObj!=((GameObject)null))	Object.Destroy(HintExpObj);
-		if(HintExpObj1!=((GameObject)null))	Object.Destroy(HintExpObj1);
+		if(HintExpObj!=null)	Object.Destroy(HintExpObj);
+		if(HintExpObj1!=null)	Object.Destroy(HintExpObj1);
 
 		childCubeHint0 = HintExpObj = Instantiate(loadedAsset0, pos0, quatAng) as GameObject;
 		childCubeHint1 = HintExpObj1 = Instantiate(loadedAsset0, pos1, quatAng) as GameObject;
@@ -1505,7 +1493,6 @@ public class MakeCube : MonoBehaviour {
 		int pos0 = str.IndexOf(':',0);
 		int pos1 = str.IndexOf(':',pos0+1);
 		int pos2 = str.IndexOf(':',pos1+1);
-		str2 = str.Substring(0,pos0);
 		str2 = str.Substring(pos0+1);
 		// 48 is '0', so each character minus 48 gives its digit value. Example: the field "12:"
 		// gives 1*10+2 = 12.
@@ -1762,14 +1749,14 @@ public class MakeCube : MonoBehaviour {
 	private int CaleMatch(int sel2Y, int sel2X, int sel1Y, int sel1X) {
 		int i;
 		bool flag;
-		int abc = Mathf.Abs(sel2Y-sel1Y);
-		abc += Mathf.Abs(sel2X-sel1X);
+		int distance = Mathf.Abs(sel2Y-sel1Y);
+		distance += Mathf.Abs(sel2X-sel1X);
 
 		TrackPosCount = 0;
 
 		// An adjacent pair needs no path and no track points, so TrackPosCount stays 0 and
 		// DrawLine joins the two tiles directly.
-		if(abc==1) return 2;
+		if(distance==1) return 2;
 
 		ClearLocChkTab(1);
 
@@ -1848,14 +1835,14 @@ public class MakeCube : MonoBehaviour {
 				if(childCubeObjIdx[cx,i]<=0) continue;
 				r++;
 				x2=y2=0;
-				int ccChar = 0;
+				int cellCount = 0;
 				for(cy=0; cy<DefMaxY; cy++) {
 					for(x1=0; x1<DefMaxX; x1++) {
-						ccChar++;
-						// ccChar counts cells in row-major order and r is this tile's row-major
-						// rank. Skipping ccChar < r tries each unordered pair only once, from its
+						cellCount++;
+						// cellCount counts cells in row-major order and r is this tile's row-major
+						// rank. Skipping cellCount < r tries each unordered pair only once, from its
 						// earlier cell.
-						if (ccChar < r) continue;
+						if (cellCount < r) continue;
 						if ((i==cy)&&(cx==x1)) continue;
 						if(childCubeObjIdx[x1,cy]<=0) continue;
 						if(pairExist[x1,cy]) continue;
