@@ -148,7 +148,7 @@ public class LevelChallengeScript : MonoBehaviour {
 		string ws0,ws1,ws2,ws3;
 		int RunLevel=RunMaxLevel;
 		int cnt=0;
-		int rrr;
+		int level;
 		int xx;
 		// First zero-based level on this page, e.g. page 1 gives 20.
 		xx = SelPage*(DefMaxX*DefMaxY);
@@ -156,15 +156,14 @@ public class LevelChallengeScript : MonoBehaviour {
 		for(cc=0;cc< DefMaxX;cc++){
 			for(nn=0;nn< DefMaxY;nn++){
 				// テキストをセットする
-		        rrr = cnt+1;
 		        // The label is one-based, while the record and lock checks below use the
 		        // zero-based index: on page 1, cnt 0 shows "21" and reads RecordScore[20].
-		        rrr = xx + cnt + 1;
-				ws0 = string.Empty + (rrr); 
-				rrr = xx + cnt ;
+		        level = xx + cnt + 1;
+				ws0 = string.Empty + (level); 
+				level = xx + cnt ;
 				// Levels up to and including RunMaxLevel are open, so saved progress 0 still
 				// unlocks the first level.
-				if(rrr <= RunLevel){
+				if(level <= RunLevel){
 					int r1 = RecordScore[cnt+xx];
 					// Scores below 5 show no score and no play count.
 					if(r1 < 5) {
@@ -207,7 +206,6 @@ public class LevelChallengeScript : MonoBehaviour {
 		
 		// The name suffix is how FindFrameAll and LevelMessScript locate this frame's children.
 		childFrameObj[rex,rey].name = "LevelOne:"+rel;
-        colorV = new Vector4 (0.0f,0.0f,0.0f,0f);
         colorV = childFrameObj[rex,rey].GetComponent<Renderer>().material.color;
         colorV.w = 210;
         childFrameObj[rex,rey].GetComponent<Renderer>().material.color = colorV;
@@ -304,27 +302,22 @@ public class LevelChallengeScript : MonoBehaviour {
             foreach (Touch myTouch in Input.touches)
             {
 				if(myTouch.phase!=TouchPhase.Began) continue;
-				Vector2 fingerPos2 = myTouch.position;
-				TouchOneProc(fingerPos2);
+				TouchOneProc(myTouch.position);
 		    }
 		}
 	}
 
 	private void TouchOneProc(Vector2 fingerPos){
-		Vector3 fff = Camera.main.ScreenToWorldPoint(fingerPos);
+		Vector3 worldPos = Camera.main.ScreenToWorldPoint(fingerPos);
 		
-		Vector2 touchPoint = new Vector2(fff.x, fff.y);
-		
-		int ret=0;
-		
-		ret = GetTouchObjXY(touchPoint.x,touchPoint.y);
+		int ret = GetTouchObjXY(worldPos.x,worldPos.y);
 		
 		if(ret == 1) {
 
             // Grid rows in GetTouchObjXY count from the bottom, while levels count from the top
-            // row, so the row is flipped. The 4 is the row width. Example: page 0, bottom-left
-            // cell (0,0) gives (5-0-1)*4+0 = level 16.
-            int seln = SelPage * (DefMaxX * DefMaxY) + (DefMaxY - SelFrameIdxY - 1)*4 + SelFrameIdxX;
+            // row, so the row is flipped. Example: page 0, bottom-left cell (0,0) gives
+            // (5-0-1)*4+0 = level 16.
+            int seln = SelPage * (DefMaxX * DefMaxY) + (DefMaxY - SelFrameIdxY - 1)*DefMaxX + SelFrameIdxX;
 			Debug.Log("sel locked ??" + seln + " " + RunMaxLevel + " " + SelPage);
 			// The last page may have empty cells beyond the level count.
 			if(seln >= DefMaxLevelC) {
@@ -377,7 +370,7 @@ public class LevelChallengeScript : MonoBehaviour {
 	}
 	
 	private void ReadRecord(){
-		int qqq;
+		int level;
 		string str; 
 		const int MaxLevC = 300;
 
@@ -386,14 +379,14 @@ public class LevelChallengeScript : MonoBehaviour {
 		// A missing key reads as 0, so a fresh install has only the first level open.
 		RunMaxLevel = PlayerPrefs.GetInt(str);
 		MenuScript.RunMaxSubLevelC = RunMaxLevel;
-		for(qqq=0;qqq < MaxLevC+10; qqq++){
-			str = "RecordScoreC" + qqq;
-			RecordScore[qqq] = PlayerPrefs.GetInt(str);
-            str = "RecordCountC" + qqq;
-            RecordCount[qqq] = PlayerPrefs.GetInt(str);
+		for(level=0;level < MaxLevC+10; level++){
+			str = "RecordScoreC" + level;
+			RecordScore[level] = PlayerPrefs.GetInt(str);
+            str = "RecordCountC" + level;
+            RecordCount[level] = PlayerPrefs.GetInt(str);
 			// Play counts are capped at 999 for display, and negative scores are raised to 0.
-			if(RecordCount[qqq] > 999 ) RecordCount[qqq] = 999;
-			if(RecordScore[qqq] < 0) RecordScore[qqq] = 0;
+			if(RecordCount[level] > 999 ) RecordCount[level] = 999;
+			if(RecordScore[level] < 0) RecordScore[level] = 0;
 		}
 		if(RunMaxLevel < 0) RunMaxLevel = 0;
 	}
@@ -430,12 +423,10 @@ public class LevelChallengeScript : MonoBehaviour {
 		}
 	
 		Vector3 pos;
-		pos = new Vector3(0,0,-2.88f);
 		
 		ws0 = "Level/pblv_challenge";
 		UnityEngine.Object t1Prefab = Resources.Load(ws0);
 		
-		x = Screen.width/2f;
 		y = 4.3f;
 		if(MenuNameObj != null){
 			Destroy(MenuNameObj);
@@ -460,24 +451,20 @@ public class LevelChallengeScript : MonoBehaviour {
 		// The arrows sit three quarters of a frame below the row position 2.75.
 		y = CalePosY(2.75f);
 		y-=FrameHeight*0.75f;
-		x = -1.4f;
 		x = CalePosX(rx0);
 		pos = new Vector3(x,y,-2.9f);
 		t1Prefab = Resources.Load("Level/level_left");
 		MenuLeftObj = Instantiate(t1Prefab,pos, quatAng) as GameObject;
-        Vector4 colorV = new Vector4(0.0f, 0.0f, 0.0f, 0f);
-        colorV = MenuLeftObj.GetComponent<Renderer>().material.color;
+        Vector4 colorV = MenuLeftObj.GetComponent<Renderer>().material.color;
         colorV.w = 0.7f;
         MenuLeftObj.GetComponent<Renderer>().material.color = colorV;
 
 		y = CalePosY(2.75f);
 		y-=FrameHeight*0.75f;
-		x = 1.4f;
 		x = CalePosX(rx1);
 		pos = new Vector3(x,y,-2.9f);
 		t1Prefab = Resources.Load("Level/level_right");
 		MenuRightObj = Instantiate(t1Prefab,pos, quatAng) as GameObject;
-        colorV = new Vector4(0.0f, 0.0f, 0.0f, 0f);
         colorV = MenuRightObj.GetComponent<Renderer>().material.color;
         colorV.w = 0.7f;
         MenuRightObj.GetComponent<Renderer>().material.color = colorV;
@@ -488,7 +475,6 @@ public class LevelChallengeScript : MonoBehaviour {
 		pos = new Vector3(x,y,-2.9f);
 		t1Prefab = Resources.Load("Level/level_home1");
 		MenuHomeObj = Instantiate(t1Prefab,pos, quatAng) as GameObject;
-        colorV = new Vector4(0.0f, 0.0f, 0.0f, 0f);
         colorV = MenuHomeObj.GetComponent<Renderer>().material.color;
         colorV.w = 0.6f;
         MenuHomeObj.GetComponent<Renderer>().material.color = colorV;

@@ -39,17 +39,17 @@ public class LevelMessScript : MonoBehaviour {
 	void SetRecordVal(string str){
 		char[] delimiterChars = {' ', ',', '.', '\t'};
 		
-		string[] freeRecod = str.Split(delimiterChars);
-		Debug.Log("Str = " + freeRecod.Length);
+		string[] recordFields = str.Split(delimiterChars);
+		Debug.Log("Str = " + recordFields.Length);
 		// At least four fields are needed: number, score, count and lock flag.
-		if(freeRecod.Length < 4) return;
+		if(recordFields.Length < 4) return;
 		
 		// テキストをセットする
-		guiText1.GetComponent<Text>().text = freeRecod[0];
-		guiText2.GetComponent<Text>().text = freeRecod[1];
-		guiText3.GetComponent<Text>().text = freeRecod[2];
+		guiText1.GetComponent<Text>().text = recordFields[0];
+		guiText2.GetComponent<Text>().text = recordFields[1];
+		guiText3.GetComponent<Text>().text = recordFields[2];
 		// As in SetFrameName, '0' means unlocked.
-		if(freeRecod[3][0] == '0') {
+		if(recordFields[3][0] == '0') {
 			guiLock.SetActive(false);
 		} else {
 			guiLock.SetActive(true);

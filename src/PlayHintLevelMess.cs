@@ -15,7 +15,7 @@ public class PlayHintLevelMess : MonoBehaviour
     private float RunTime;
     private Vector3 NewPos;
 	public static bool StartFlag;
-	public static string String; 
+	public static string MessageString; 
 	
 	void Start () {
 
@@ -41,8 +41,8 @@ public class PlayHintLevelMess : MonoBehaviour
 		switch(RunStep)
 		{
         case 1000:
-            LevelMessTextMesh1.text = String;
-            LevelMessTextMesh2.text = String;
+            LevelMessTextMesh1.text = MessageString;
+            LevelMessTextMesh2.text = MessageString;
             transform.position = new Vector3(3, 0, 0.5f);
             NewPos = new Vector3(0, 0, 0.5f);
             RunTime = 2.0f;

@@ -382,7 +382,7 @@ public class PlayScript : MonoBehaviour {
 		
 		smallFont = new GUIStyle();
 		smallFont.normal.textColor = new Vector4(0.55f, 0.85f, 0.85f, 0.8f);
-		smallFont.fontSize =(int)(32.0f* DevScale);;
+		smallFont.fontSize =(int)(32.0f* DevScale);
 		
 		
 		// The dialogs must be active in the scene when Find runs, because GameObject.Find skips
@@ -775,7 +775,7 @@ public class PlayScript : MonoBehaviour {
 			GUI.Label(new Rect(GuiBarBackFrameStartX, GuiBarBackFrameStartY, GuiBarBackFrameWidth, GuiBarBackFrameHeight), "", gsProgressBarBack);
 			 
 			
-			TimeSpan quintessentialTime;
+			TimeSpan elapsedTime;
 			// Elapsed time freezes once FinalFlag is non-zero. The 6000 s guard keeps an unset
 			// StartRunTime from showing a huge value.
 			if(FinalFlag == 0)
@@ -788,7 +788,7 @@ public class PlayScript : MonoBehaviour {
 				}
 				
 			}
-			quintessentialTime=TimeSpan.FromSeconds(CurrentRunTime);
+			elapsedTime=TimeSpan.FromSeconds(CurrentRunTime);
 			
 			// DecProgressTime adds penalty seconds. With limit 300, 150 s elapsed and 30 s
 			// penalty, the bar is 1 - 180/300 = 0.4 full.

@@ -11,7 +11,7 @@ public class PartsTests : Game
 	{
 		Start("MainGame", "", "--offline");
 		host.Wait(0.1f);
-		PlayHintLevelMess.String = "Level 2";
+		PlayHintLevelMess.MessageString = "Level 2";
 		PlayHintLevelMess.StartFlag = true;
 		host.Wait(0.1f);
 		Assert.Equal("Level 2", GameObject.Find("LevelMess/Message1").GetComponent<TextMesh>().text);
