@@ -112,7 +112,6 @@ public class MenuScript : MonoBehaviour
 
     void Start()
     {
-        DevScale = Screen.width / 1280f;
         DevScale = Screen.width / 720f;
         Scale *= DevScale;
         Scale2 *= DevScale;

@@ -829,8 +829,6 @@ public class PlayScript : MonoBehaviour {
 		}
 		
 		
-		int SelLevelx = SelLevel1;
-		
 		if(StartRunFlag == true)
 		{
 			Checkray();
@@ -881,29 +879,29 @@ public class PlayScript : MonoBehaviour {
 	/// </summary>
 	private void ReadRecord(int ret)
 	{
-		String KeyReadRecordMaxLevelx;
-		KeyReadRecordMaxLevelx = "RecordMaxLevel" + ret;
-		RecordMaxLevel = PlayerPrefs.GetInt(KeyReadRecordMaxLevelx);
+		String key;
+		key = "RecordMaxLevel" + ret;
+		RecordMaxLevel = PlayerPrefs.GetInt(key);
 		if(RecordMaxLevel < 0)
 		{
 			RecordMaxLevel = 0;
 		}
 		
-		KeyReadRecordMaxLevelx = "CurrentScore";
-		CurrentScore = PlayerPrefs.GetInt(KeyReadRecordMaxLevelx);
+		key = "CurrentScore";
+		CurrentScore = PlayerPrefs.GetInt(key);
 		
-		KeyReadRecordMaxLevelx = "CurrentLevel";
-		SelLevel0 = PlayerPrefs.GetInt(KeyReadRecordMaxLevelx);
+		key = "CurrentLevel";
+		SelLevel0 = PlayerPrefs.GetInt(key);
 		
-		KeyReadRecordMaxLevelx = "RecordMaxScore" + ret;
-		RecordMaxScore = PlayerPrefs.GetInt(KeyReadRecordMaxLevelx);
+		key = "RecordMaxScore" + ret;
+		RecordMaxScore = PlayerPrefs.GetInt(key);
 		if(RecordMaxScore < 0)
 		{
 			RecordMaxScore = 0;
 		}
 		
-		KeyReadRecordMaxLevelx = "RecordMaxCount" + ret;
-		RecordMaxCount = PlayerPrefs.GetInt(KeyReadRecordMaxLevelx);
+		key = "RecordMaxCount" + ret;
+		RecordMaxCount = PlayerPrefs.GetInt(key);
 		
 		if(RecordMaxCount > 99999)
 		{
@@ -915,40 +913,40 @@ public class PlayScript : MonoBehaviour {
 	
 	private void CleanCurrentRecord(int ret)
 	{
-		String KeyReadRecordMaxLevelx;
-		KeyReadRecordMaxLevelx = "CurrentScore";
-		PlayerPrefs.SetInt(KeyReadRecordMaxLevelx,0);
+		String key;
+		key = "CurrentScore";
+		PlayerPrefs.SetInt(key,0);
 		
-		KeyReadRecordMaxLevelx = "CurrentLevel";
-		PlayerPrefs.SetInt(KeyReadRecordMaxLevelx,0);
+		key = "CurrentLevel";
+		PlayerPrefs.SetInt(key,0);
 		
 	}
 	
 	private void WriteRecordSelLevel(int ret, int rel)
 	{
-		String KeyReadRecordMaxLevelx;
-		KeyReadRecordMaxLevelx = "CurrentScore";
-		PlayerPrefs.SetInt(KeyReadRecordMaxLevelx,CurrentScore);
+		String key;
+		key = "CurrentScore";
+		PlayerPrefs.SetInt(key,CurrentScore);
 		
-		KeyReadRecordMaxLevelx = "CurrentLevel";
-		PlayerPrefs.SetInt(KeyReadRecordMaxLevelx,rel);
+		key = "CurrentLevel";
+		PlayerPrefs.SetInt(key,rel);
 		
 		// A best score under 5 counts as unset and is always overwritten, even by a lower score.
 		if(CurrentScore > RecordMaxScore || RecordMaxScore < 5)
 		{
-			KeyReadRecordMaxLevelx = "RecordMaxScore" + ret;
-			PlayerPrefs.SetInt(KeyReadRecordMaxLevelx,CurrentScore);
+			key = "RecordMaxScore" + ret;
+			PlayerPrefs.SetInt(key,CurrentScore);
 		}
 		
 	}
 	
 	private void WriteRecord1(int ret, int rel)
 	{
-		String KeyReadRecordMaxLevelx;
+		String key;
 		if(CurrentScore > RecordMaxScore || RecordMaxScore < 5)
 		{
-			KeyReadRecordMaxLevelx = "RecordMaxScore" + ret;
-			PlayerPrefs.SetInt(KeyReadRecordMaxLevelx,CurrentScore);
+			key = "RecordMaxScore" + ret;
+			PlayerPrefs.SetInt(key,CurrentScore);
 		}
 		
 	}
@@ -962,29 +960,29 @@ public class PlayScript : MonoBehaviour {
 	private void WriteRecord(int ret, int rel)
 	{
  		
-		String KeyReadRecordMaxLevelx;
-		KeyReadRecordMaxLevelx = "CurrentScore";
-		PlayerPrefs.SetInt(KeyReadRecordMaxLevelx,CurrentScore);
+		String key;
+		key = "CurrentScore";
+		PlayerPrefs.SetInt(key,CurrentScore);
 		
-		KeyReadRecordMaxLevelx = "CurrentLevel";
-		PlayerPrefs.SetInt(KeyReadRecordMaxLevelx,rel);
+		key = "CurrentLevel";
+		PlayerPrefs.SetInt(key,rel);
 		
 		if(RecordMaxCount < 99999)
 		{
 			RecordMaxCount ++;
 		}
 		
-		KeyReadRecordMaxLevelx = "RecordMaxCount" + ret;
-		PlayerPrefs.SetInt(KeyReadRecordMaxLevelx,RecordMaxCount);
+		key = "RecordMaxCount" + ret;
+		PlayerPrefs.SetInt(key,RecordMaxCount);
 		
-		KeyReadRecordMaxLevelx = "CurrentScore" + ret;
-		PlayerPrefs.SetInt(KeyReadRecordMaxLevelx,CurrentScore);
+		key = "CurrentScore" + ret;
+		PlayerPrefs.SetInt(key,CurrentScore);
 		
 		
 		if(CurrentScore > RecordMaxScore || RecordMaxScore < 5)
 		{
-			KeyReadRecordMaxLevelx = "RecordMaxScore" + ret;
-			PlayerPrefs.SetInt(KeyReadRecordMaxLevelx,CurrentScore);
+			key = "RecordMaxScore" + ret;
+			PlayerPrefs.SetInt(key,CurrentScore);
 		}
 		Debug.Log("WriteRecordNoFinal : " + ret + " " + rel + " " + CurrentScore);
 	}
